@@ -1,0 +1,9 @@
+using Utils;
+
+namespace QuavoVex
+{
+    public class ProjectSettings : wqGlobalSingletonBehaviour<ProjectSettings>
+    {
+        public bool isTrophiesEnabled = true;
+    }
+}

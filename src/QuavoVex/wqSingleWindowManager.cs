@@ -1,0 +1,7 @@
+namespace QuavoVex
+{
+    public class wqSingleWindowManager : wqLocalSingletonBehaviour<wqSingleWindowManager>
+    {
+        public wqWindowManager wndManager;
+    }
+}
