@@ -33,7 +33,7 @@ namespace UnityEngine
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public override string ToString() { return $"({x:F2}, {y:F2})"; }
+        public override string ToString() { return $"({x + 0f:F2}, {y + 0f:F2})"; }
     }
 
     public struct Vector3
@@ -49,7 +49,7 @@ namespace UnityEngine
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
         public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Min(a.z, b.z)); }
         public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y), Mathf.Max(a.z, b.z)); }
-        public override string ToString() { return $"({x:F2}, {y:F2}, {z:F2})"; }
+        public override string ToString() { return $"({x + 0f:F2}, {y + 0f:F2}, {z + 0f:F2})"; }
     }
 
     public struct Vector4 { public float x, y, z, w; }
