@@ -3,14 +3,14 @@ using Utils;
 
 namespace QuavoVex
 {
-    public class PlayerProfile : wqGlobalSingletonBehaviour<PlayerProfile>
-    {
-        /// <summary>
-        /// Writes the saved progress out, for the next start to read.
-        /// </summary>
-        public void Save()
-        {
-            PlayerPrefs.Save();
-        }
-    }
+	public class PlayerProfile : wqGlobalSingletonBehaviour<PlayerProfile>
+	{
+		/// <summary>
+		/// Writes the saved progress out, for the next start to read.
+		/// </summary>
+		public void Save()
+		{
+			PlayerPrefs.Save();
+		}
+	}
 }

@@ -2,8 +2,8 @@ using Utils;
 
 namespace QuavoVex
 {
-    public class ProjectSettings : wqGlobalSingletonBehaviour<ProjectSettings>
-    {
-        public bool isTrophiesEnabled = true;
-    }
+	public class ProjectSettings : wqGlobalSingletonBehaviour<ProjectSettings>
+	{
+		public bool isTrophiesEnabled = true;
+	}
 }

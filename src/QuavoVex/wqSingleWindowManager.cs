@@ -1,7 +1,7 @@
 namespace QuavoVex
 {
-    public class wqSingleWindowManager : wqLocalSingletonBehaviour<wqSingleWindowManager>
-    {
-        public wqWindowManager wndManager;
-    }
+	public class wqSingleWindowManager : wqLocalSingletonBehaviour<wqSingleWindowManager>
+	{
+		public wqWindowManager wndManager;
+	}
 }
