@@ -120,12 +120,17 @@ namespace UnityEngine
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 			=> GameObject.all.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<T>().ToArray();
+
+		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
+
+		public static void DontDestroyOnLoad(Object target) => (target as GameObject ?? ((Component)target).gameObject).kept = true;
 	}
 
 	public sealed class GameObject : Object
 	{
 		internal static readonly List<GameObject> all = new List<GameObject>();
 		internal readonly List<Component> components = new List<Component>();
+		internal bool kept;
 
 		public bool activeSelf { get; private set; } = true;
 		public Transform transform { get; }
@@ -236,11 +241,13 @@ namespace UnityEngine
 		public void Stop() => isPlaying = false;
 	}
 
+	// Each clip plays for 0.3 s.
 	public class Animation : Component
 	{
 		private string playing;
-		public bool Play(string animation) { playing = animation; return true; }
-		public bool IsPlaying(string name) => playing == name;
+		private float end;
+		public bool Play(string animation) { playing = animation; end = Time.time + 0.3f; return true; }
+		public bool IsPlaying(string name) => playing == name && Time.time < end - 1e-4f;
 	}
 
 	public sealed class WaitForSeconds
@@ -363,6 +370,13 @@ namespace UnityEngine.SceneManagement
 	{
 		private static Scene active;
 		public static Scene GetActiveScene() => active;
-		public static void LoadScene(string sceneName) => active = new Scene { name = sceneName };
+
+		// The scene's objects go, but those kept by DontDestroyOnLoad.
+		public static void LoadScene(string sceneName)
+		{
+			foreach (var go in GameObject.all.ToArray())
+				if (!go.kept) Object.Destroy(go);
+			active = new Scene { name = sceneName };
+		}
 	}
 }

@@ -32,6 +32,7 @@ public class UnlockLevelsPanelTests : SceneTest
 
 		panel.OnVideoWatched();
 		Assert.True(audio.gameObject.activeSelf);
+		EngineLoop.RunFrames(20);
 		Assert.False(On("UnlockLevelsPanel"));
 		Assert.Equal(kNormal, State("Level4"));
 		Assert.Equal("Level4", map.selectEffect.transform.parent.name);
@@ -53,6 +54,12 @@ public class UnlockLevelsPanelTests : SceneTest
 	public void ClosingHidesThePanelThroughOnStartHide()
 	{
 		panel.OnButtonClose_Clicked();
+		Assert.True(On("UnlockLevelsPanel") && Scenes.Get<Animation>("UnlockLevelsPanel").IsPlaying("window_hide"));
+		map.windowManager.ShowWnd("UnlockLevelsPanel", true);
+		EngineLoop.RunFrames(20);
+		Assert.True(On("UnlockLevelsPanel"));
+		panel.OnButtonClose_Clicked();
+		EngineLoop.RunFrames(20);
 		Assert.False(On("UnlockLevelsPanel"));
 		Assert.True(On("SelectEffect"));
 		EngineLoop.Restart();

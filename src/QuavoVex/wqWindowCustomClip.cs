@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 namespace QuavoVex
@@ -14,9 +15,12 @@ namespace QuavoVex
 		private string hideClip = "window_hide";
 
 		private bool animateHide;
+		private Coroutine hiding;
 
 		public void Show(bool animate)
 		{
+			if (hiding != null)
+				StopCoroutine(hiding);
 			gameObject.SetActive(true);
 			if (animate)
 				GetComponent<Animation>().Play(showClip);
@@ -31,7 +35,18 @@ namespace QuavoVex
 		protected virtual void OnStartHide()
 		{
 			if (animateHide)
-				GetComponent<Animation>().Play(hideClip);
+				hiding = StartCoroutine(HideAfterClip());
+			else
+				gameObject.SetActive(false);
+		}
+
+		// the window goes once its hide clip has played
+		private IEnumerator HideAfterClip()
+		{
+			Animation anim = GetComponent<Animation>();
+			anim.Play(hideClip);
+			while (anim.IsPlaying(hideClip))
+				yield return null;
 			gameObject.SetActive(false);
 		}
 	}
