@@ -22,11 +22,12 @@ static class Program
 		ProjectSettings.I.isTrophiesEnabled = false;
 		Player.I.MaxAvailableLevel = Math.Max(Player.I.MaxAvailableLevel, 8); // as far as play has gone
 		AudioManager audio = Scenes.Audio();
-		MetaMapManager map = Scenes.Map(panel =>
+		Action<UnlockLevelsPanel> showVideo = panel =>
 		{
 			Say("   [ad stand-in] the rewarded video was watched");
 			panel.OnVideoWatched();
-		});
+		};
+		MetaMapManager map = Scenes.Map(showVideo);
 		EngineLoop.RunFrames(2);
 		Say("1. open: GameRated " + PlayerPrefs.GetInt("GameRated"), On("RateUsPanel"), On("BuyButton"), State("RestoreButton"), On("TrophyButton"), "bottom_panel_show " + Played("bottom_panel_show"), Alpha("Shadow"));
 		EngineLoop.RunFrames(60);
@@ -55,19 +56,27 @@ static class Program
 		}
 		Say("1. watch a video: " + State("Level8"));
 		unlock.OnButtonVideo_Clicked();
+		EngineLoop.RunFrames(20);
 		Say("   levelUnlock[7] " + Player.I.levelUnlock[7], "CurrentLevel " + Player.I.CurrentLevel, State("Level8"), On("UnlockLevelsPanel"), On("AudioManager"), "saved " + PlayerPrefs.GetInt("levelUnlock7"));
 		map.ActivateButton(false);
 		Say("   panel: " + On("UnlockBuyLabel"), State("UnlockBuyButton"));
 		map.windowManager.ShowWnd("UnlockLevelsPanel", true, false);
 		unlock.OnButtonClose_Clicked();
+		EngineLoop.RunFrames(20);
 		Say("2. close: " + On("UnlockLevelsPanel"));
 
 		Say("== Map screen, leaving");
-		foreach (Action move in new Action[] { map.MoveToMainMenu, map.MoveToGame })
+		foreach (bool toGame in new[] { false, true })
 		{
-			move();
-			EngineLoop.RunFrames(60);
-			Say("3. " + move.Method.Name + ": " + On("SettingsPanel"), "bottom_panel_hide " + Played("bottom_panel_hide"), Alpha("Shadow"), "NextScene " + Player.I.NextScene, "loaded " + SceneManager.GetActiveScene().name);
+			if (toGame) // the map scene again, after the Loader
+				map = Scenes.Map(showVideo);
+			map.OpenSettingsPanel();
+			if (toGame) map.MoveToGame(); else map.MoveToMainMenu();
+			Say("3. " + (toGame ? "MoveToGame" : "MoveToMainMenu") + ": bottom_panel_hide " + Played("bottom_panel_hide"));
+			EngineLoop.RunFrames(20);
+			Say("   " + On("SettingsPanel"), Alpha("Shadow"));
+			EngineLoop.RunFrames(40);
+			Say("   NextScene " + Player.I.NextScene, "loaded " + SceneManager.GetActiveScene().name, "map gone " + !map, "AudioManager kept " + (bool)audio);
 		}
 
 		Say("== Music box");

@@ -77,14 +77,35 @@ public class MapTests : SceneTest
 		Player.I.comicsShowed[5] = comicShown;
 		Player.I.CurrentLevel = level;
 		if (toGame) map.MoveToGame(); else map.MoveToMainMenu();
-		Assert.False(On("SettingsPanel"));
 		Assert.True(Scenes.Get<Animation>("BottomPanel").IsPlaying("bottom_panel_hide"));
-		EngineLoop.RunFrames(10);
+		EngineLoop.RunFrames(20);
+		Assert.False(On("SettingsPanel"));
 		Assert.InRange(Alpha("Shadow"), 0.1f, 0.9f);
 		Assert.Null(Player.I.NextScene);
-		EngineLoop.RunFrames(50);
+		EngineLoop.RunFrames(40);
+		Assert.False(map);
 		Assert.Equal(next, Player.I.NextScene);
 		Assert.Equal("Loader", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void AGlobalSingletonIsTheSceneCopyFirstWokenAndNoOther()
+	{
+		var go = new GameObject();
+		go.SetActive(false);
+		var reader = go.AddComponent<ReadsPlayerOnWaking>();
+		Player player = go.AddComponent<Player>();
+		go.SetActive(true);
+		Assert.Same(player, reader.player);
+		Player extra = new GameObject().AddComponent<Player>();
+		Assert.False(extra);
+		Assert.Same(player, Player.I);
+	}
+
+	class ReadsPlayerOnWaking : MonoBehaviour
+	{
+		public Player player;
+		void Awake() { player = Player.I; }
 	}
 
 	[Fact]

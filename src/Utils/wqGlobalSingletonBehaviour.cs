@@ -3,7 +3,8 @@ using UnityEngine;
 namespace Utils
 {
 	/// <summary>
-	/// The one instance of T for the whole game; made on a new object on first use when the scene has none.
+	/// The one instance of T for the whole game, kept across scene loads; made on a new object on first use
+	/// when the scene has none. Other copies are destroyed as they wake.
 	/// </summary>
 	public class wqGlobalSingletonBehaviour<T> : MonoBehaviour where T : wqGlobalSingletonBehaviour<T>
 	{
@@ -14,6 +15,8 @@ namespace Utils
 			get
 			{
 				if (!instance)
+					instance = FindObjectOfType<T>();
+				if (!instance)
 					new GameObject(typeof(T).Name).AddComponent<T>();
 				return instance;
 			}
@@ -23,8 +26,13 @@ namespace Utils
 
 		protected virtual void Awake()
 		{
-			if (!instance)
-				instance = (T)this;
+			if (instance && instance != this)
+			{
+				Destroy(gameObject);
+				return;
+			}
+			instance = (T)this;
+			DontDestroyOnLoad(gameObject);
 		}
 	}
 }
