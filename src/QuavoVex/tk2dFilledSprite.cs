@@ -211,8 +211,7 @@ public class tk2dFilledSprite : tk2dBaseSprite
         mesh.vertices = meshVertices;
         mesh.normals = meshNormals;
         mesh.tangents = meshTangents;
-        var sprite_1 = collectionInst.spriteDefinitions[spriteId];
-        mesh.uv = sprite_1.uvs;
+        mesh.uv = sprite.uvs;
         FixUVs();
         //update bounds to prevent its disapearing after rotation or other movement
         mesh.bounds = AdjustedMeshBounds( GetBounds(), renderLayer );
