@@ -63,14 +63,14 @@ namespace QuavoVex
 					    || Player.I.MaxAvailableLevel == 23 || Player.I.MaxAvailableLevel == 28 || Player.I.MaxAvailableLevel == 33 
 					    || Player.I.MaxAvailableLevel == 38 || Player.I.MaxAvailableLevel == 43 || Player.I.MaxAvailableLevel == 48) {
 
-                         wqLocalSingletonBehaviour<wqSingleWindowManager>.Instance.wndManager.ShowWnd("RateUsPanel", true, false, true);
+                         wqSingleWindowManager.Instance.wndManager.ShowWnd("RateUsPanel", true, false, true);
                     }
 				}
 			} else {
 				PlayerPrefs.SetInt ("GameRated", 0);
 			}
 
-			if (!wqGlobalSingletonBehaviour<ProjectSettings>.I.isTrophiesEnabled)
+			if (!ProjectSettings.I.isTrophiesEnabled)
 				trophyButton.SetActive(false);
 		}
 

@@ -92,7 +92,7 @@ namespace QuavoVex
 
         public void OnButtonClose_Clicked()
         {
-            wqLocalSingletonBehaviour<wqSingleWindowManager>.Instance.wndManager.HideWnd(this, true, false);
+            wqSingleWindowManager.Instance.wndManager.HideWnd(this, true, false);
         }
 
         public void OnVideoWatched()
@@ -113,7 +113,7 @@ namespace QuavoVex
                     }
                 }
 
-            wqLocalSingletonBehaviour<wqSingleWindowManager>.Instance.wndManager.HideWnd(this, true, false);
+            wqSingleWindowManager.Instance.wndManager.HideWnd(this, true, false);
         }
 
         public void ChangeVideoButtonState(bool _active)
