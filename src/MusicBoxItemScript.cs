@@ -10,11 +10,6 @@ public class MusicBoxItemScript : MonoBehaviour
 	public tk2dSpriteButton Pause;
 	public bool isPlay;
 
-	public MusicBoxItemScript()
-	{
-	
-	}
-
 	public void OnPlayButton_Clicked()
 	{
 		isPlay = true;

@@ -12,11 +12,6 @@ public class MusicBoxManager : MonoBehaviour
 	[SerializeField]
 	private AudioManager manager;
 
-	public MusicBoxManager()
-	{
-	
-	}
-
 	void Awake ()
 	{
 		manager = AudioManager.Instance;
